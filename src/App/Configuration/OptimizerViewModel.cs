@@ -5,7 +5,6 @@ namespace App.Configuration
     using System.Windows.Threading;
     using Common.Core;
     using Common.Enums;
-    using Common.Extensions;
     using DevMateKit;
     using DevMateKit.DMFramework;
     using Microsoft.Win32;
@@ -180,7 +179,7 @@ namespace App.Configuration
             ApplicationName = "Memory Optimizer 2";
             ApplicationBundleId = "YOUR_APP_BUNDLE_ID";
             ApplicationVersion = ((MemOptimizerPro.App) Application.Current).AppInfo.FileVersion;
-            Localization = "en";
+            DMFrameworkSettings.Localization = "en";
             IsFirstRun = AppSettingsService.Current.GetLaunchCount().Equals(0);
             IsBeta = false;
             PublicRSAKey = @"-----BEGIN PUBLIC KEY-----

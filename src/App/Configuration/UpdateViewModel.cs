@@ -6,7 +6,6 @@ namespace App.Configuration
     using System.Windows.Threading;
     using Common.Core;
     using Common.Enums;
-    using Common.Extensions;
     using Common.Updater;
     using Common.Windows;
 

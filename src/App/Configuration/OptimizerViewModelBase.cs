@@ -1,0 +1,8 @@
+using Common.Core;
+
+namespace App.Configuration
+{
+    public abstract class OptimizerViewModelBase : ObservableObject
+    {
+    }
+}

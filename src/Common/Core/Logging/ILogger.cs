@@ -1,0 +1,7 @@
+namespace Common.Core.Logging
+{
+    public interface ILogger
+    {
+        void Log(string message);
+    }
+}

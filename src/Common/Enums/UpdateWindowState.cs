@@ -1,0 +1,10 @@
+namespace Common.Enums
+{
+    public enum UpdateWindowState
+    {
+        None,
+        New,
+        Updating,
+        ShiningBranch,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Updater
+{
+    public class UpdateSettings
+    {
+        public bool IsUpdateShiningBranch { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.WinInterop.SingleInstance
+{
+    public enum SingleInstanceImplementation
+    {
+        None,
+        Wcf,
+    }
+}
