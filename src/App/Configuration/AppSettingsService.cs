@@ -18,7 +18,7 @@ namespace App.Configuration
 
         public static AppSettingsService Current => current ?? (current = new AppSettingsService(new XmlFileSettingsSaver(WorkDirectories.GetWorkPath("Settings.xml"))));
 
-        public static string ServiceUrl => ConfigurationManager.AppSettings["UpdateServiceUrl"] ?? AppConstants.UpdateServiceUrl;
+        public static string ServiceUrl { get; } = ConfigurationManager.AppSettings["UpdateServiceUrl"] ?? AppConstants.UpdateServiceUrl;
 
         public AppSettings Settings => this.settings;
 
