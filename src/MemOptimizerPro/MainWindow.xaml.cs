@@ -10,7 +10,6 @@ namespace MemOptimizerPro
 {
     public partial class MainWindow : Window
     {
-        private const string ButtonOptimizeIdleText = "Recover Free Memory";
         private readonly DispatcherTimer refreshTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(2) };
 
         public MainWindow()
@@ -37,6 +36,7 @@ namespace MemOptimizerPro
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             this.RefreshMemory();
+            ViewModel.ButtonOptimizeEnable = true;
             this.refreshTimer.Start();
             ViewModel.CheckStatusOnStart();
         }
@@ -61,7 +61,6 @@ namespace MemOptimizerPro
             ViewModel.PercentCached = cached / installed * 100;
             ViewModel.PercentFree = (status.AvailablePhysical - cached) / installed * 100;
             ViewModel.PercentReserved = Math.Max(0, installed - status.TotalPhysical) / installed * 100;
-            ViewModel.ButtonOptimizeEnable = ViewModel.ButtonOptimizeText == ButtonOptimizeIdleText;
         }
 
         private void OnOptimizeClick(object sender, RoutedEventArgs e)
@@ -72,6 +71,7 @@ namespace MemOptimizerPro
                 return;
             }
 
+            string idleText = ViewModel.ButtonOptimizeText;
             ViewModel.ButtonOptimizeEnable = false;
             ViewModel.ButtonOptimizeText = "Recovering Free Memory...";
             Task.Run(() =>
@@ -92,7 +92,8 @@ namespace MemOptimizerPro
                 }
             }).ContinueWith(task =>
             {
-                ViewModel.ButtonOptimizeText = ButtonOptimizeIdleText;
+                ViewModel.ButtonOptimizeText = idleText;
+                ViewModel.ButtonOptimizeEnable = true;
                 this.RefreshMemory();
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }

@@ -22,6 +22,8 @@ namespace App.Configuration
 
         public AppSettings Settings => this.settings;
 
+        public static string GetHelperUrl(string action) => ServiceUrl + "/v1/" + AppConstants.ProductTag + "/" + AppConstants.PlatformName + "/helper/" + action;
+
         public bool Save() => this.settings.Save(this.saver);
 
         public int GetLaunchCount() => this.settings.ProgramRunNumber;

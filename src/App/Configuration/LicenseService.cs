@@ -58,7 +58,7 @@ namespace App.Configuration
             message = null;
             try
             {
-                HttpWebRequest request = WebRequest.CreateHttp(AppSettingsService.ServiceUrl + "/v1/" + AppConstants.ProductTag + "/" + AppConstants.PlatformName + "/helper/activate");
+                HttpWebRequest request = WebRequest.CreateHttp(AppSettingsService.GetHelperUrl("activate"));
                 request.Method = "POST";
                 request.ContentType = "application/x-www-form-urlencoded";
                 byte[] body = Encoding.UTF8.GetBytes("key=" + HttpUtility.UrlEncode(key));

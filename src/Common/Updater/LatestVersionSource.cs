@@ -12,8 +12,7 @@ namespace Common.Updater
         {
             try
             {
-                string url = AppSettingsService.ServiceUrl + "/v1/" + AppConstants.ProductTag + "/" + AppConstants.PlatformName + "/helper/update";
-                using (WebResponse response = WebRequest.Create(url).GetResponse())
+                using (WebResponse response = WebRequest.Create(AppSettingsService.GetHelperUrl("update")).GetResponse())
                 {
                     return (UpdateInfo)new XmlSerializer(typeof(UpdateInfo)).Deserialize(response.GetResponseStream());
                 }
