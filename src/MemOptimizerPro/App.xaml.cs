@@ -35,7 +35,7 @@ namespace MemOptimizerPro
                 return false;
             }
 
-            bool measurementAdded = GoogleTracker.AddMeasurement(measurement);
+            GoogleTracker.AddMeasurement(measurement);
             bool result = GoogleTracker.Track();
             if (result == false)
             {

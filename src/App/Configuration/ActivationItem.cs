@@ -155,7 +155,7 @@ namespace App.Configuration
         {
             this.ActivationWindowState = ActivationWindowState.Enabled;
             MemOptimizerPro.Windows.ActivationWindow.Current.ShowActivated = true;
-            var dialogResult = MemOptimizerPro.Windows.ActivationWindow.Current.ShowDialog();
+            MemOptimizerPro.Windows.ActivationWindow.Current.ShowDialog();
             this.RefreshLicense();
         }
 
@@ -198,7 +198,7 @@ namespace App.Configuration
 
         protected override void ShowSubscriptionWindow()
         {
-            var dialogResult = new Common.Windows.SubscriptionWindow(this).ShowDialog();
+            new Common.Windows.SubscriptionWindow(this).ShowDialog();
         }
 
         public void ShowBetaOverMessage()
@@ -224,18 +224,18 @@ namespace App.Configuration
         {
             this.AutoupgradeState = popupState;
             this.IsDontShowAutoupgradePopup = AppSettingsService.Current.GetDontShowAutoupgradePopup();
-            var operation = Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 Common.Windows.AutoupgradeWindow.Current.DataContext = this;
-                var dialogResult = Common.Windows.AutoupgradeWindow.Current.ShowDialog();
+                Common.Windows.AutoupgradeWindow.Current.ShowDialog();
             }));
         }
 
         protected override void CloseAutoupgradeWindow()
         {
             Common.Windows.AutoupgradeWindow.Current.Close();
-            var stored = AppSettingsService.Current.SetDontShowAutoupgradePopup(this.IsDontShowAutoupgradePopup);
-            var saved = AppSettingsService.Current.Save();
+            AppSettingsService.Current.SetDontShowAutoupgradePopup(this.IsDontShowAutoupgradePopup);
+            AppSettingsService.Current.Save();
         }
 
         protected override void OpenUpgradeLink()

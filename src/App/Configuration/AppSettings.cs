@@ -213,7 +213,6 @@ namespace App.Configuration {
     [System.Xml.Serialization.XmlElement("SkippedUpdateVersion")]
     public string SkippedUpdateVersionText {
       get {
-        System.Version skippedUpdateVersion = SkippedUpdateVersion;
         if (skippedUpdateVersion == null)
           return string.Empty;
         return skippedUpdateVersion.ToString();

@@ -28,46 +28,21 @@ namespace App.Configuration
 
         public int GetLaunchCount() => this.settings.ProgramRunNumber;
 
-        public bool SetLaunchCount(int count)
-        {
-            bool changed = this.settings.ProgramRunNumber != count;
-            this.settings.ProgramRunNumber = count;
-            return changed;
-        }
+        public void SetLaunchCount(int count) => this.settings.ProgramRunNumber = count;
 
         public DateTime? GetLastReminderDate() => this.settings.LicenseReminderDatetime;
 
-        public bool SetLastReminderDate(DateTime? date)
-        {
-            bool changed = this.settings.LicenseReminderDatetime != date;
-            this.settings.LicenseReminderDatetime = date;
-            return changed;
-        }
+        public void SetLastReminderDate(DateTime? date) => this.settings.LicenseReminderDatetime = date;
 
         public bool GetDontShowAutoupgradePopup() => this.settings.IsDontShowAutoupgradePopup;
 
-        public bool SetDontShowAutoupgradePopup(bool dontShow)
-        {
-            bool changed = this.settings.IsDontShowAutoupgradePopup != dontShow;
-            this.settings.IsDontShowAutoupgradePopup = dontShow;
-            return changed;
-        }
+        public void SetDontShowAutoupgradePopup(bool dontShow) => this.settings.IsDontShowAutoupgradePopup = dontShow;
 
-        public bool SetLastUpdateCheck(DateTime? date)
-        {
-            bool changed = this.settings.LastUpdateCheckTime != date;
-            this.settings.LastUpdateCheckTime = date;
-            return changed;
-        }
+        public void SetLastUpdateCheck(DateTime? date) => this.settings.LastUpdateCheckTime = date;
 
         public Version GetSkippedVersion() => this.settings.SkippedUpdateVersion;
 
-        public bool SetSkippedVersion(Version version)
-        {
-            bool changed = this.settings.SkippedUpdateVersion != version;
-            this.settings.SkippedUpdateVersion = version;
-            return changed;
-        }
+        public void SetSkippedVersion(Version version) => this.settings.SkippedUpdateVersion = version;
 
         public bool GetAutoCheckUpdates() => this.settings.AutoUpdate;
     }

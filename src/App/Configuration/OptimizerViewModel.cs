@@ -158,8 +158,8 @@ namespace App.Configuration
 
 		public void CheckStatusOnStart()
 		{
-			var launchCountStored = AppSettingsService.Current.SetLaunchCount(AppSettingsService.Current.GetLaunchCount() + 1);
-            var saved = AppSettingsService.Current.Save();
+			AppSettingsService.Current.SetLaunchCount(AppSettingsService.Current.GetLaunchCount() + 1);
+            AppSettingsService.Current.Save();
             ConfigureDevMate();
             if (!AppSettingsService.Current.GetDontShowAutoupgradePopup())
             {

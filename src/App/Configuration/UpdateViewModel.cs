@@ -62,16 +62,16 @@ namespace App.Configuration
 
         protected override void RefreshUpdateState()
         {
-            var stored = AppSettingsService.Current.SetLastUpdateCheck(DateTime.Now);
-            var saved = AppSettingsService.Current.Save();
-            var result = Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => this.State = UpdateWindowState.Updating));
+            AppSettingsService.Current.SetLastUpdateCheck(DateTime.Now);
+            AppSettingsService.Current.Save();
+            Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => this.State = UpdateWindowState.Updating));
         }
 
         protected override void ApplyUpdateInfo(UpdateInfo updateInfo)
         {
-            var stored = AppSettingsService.Current.SetLastUpdateCheck(DateTime.Now);
-            var saved = AppSettingsService.Current.Save();
-            var operation = Application.Current.Dispatcher?.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+            AppSettingsService.Current.SetLastUpdateCheck(DateTime.Now);
+            AppSettingsService.Current.Save();
+            Application.Current.Dispatcher?.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 if (!UpdateWindow.Current.IsLoaded)
                 {
@@ -107,8 +107,8 @@ namespace App.Configuration
                 return;
             }
 
-            var stored = AppSettingsService.Current.SetSkippedVersion(availableVersion);
-            var saved = AppSettingsService.Current.Save();
+            AppSettingsService.Current.SetSkippedVersion(availableVersion);
+            AppSettingsService.Current.Save();
             this.CloseWindow();
         }
     }

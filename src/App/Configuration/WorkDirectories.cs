@@ -30,7 +30,7 @@ namespace App.Configuration
 
             try
             {
-                DirectoryInfo directory = Directory.CreateDirectory(WorkDirectoryPath);
+                Directory.CreateDirectory(WorkDirectoryPath);
             }
             catch (Exception)
             {
@@ -145,7 +145,7 @@ namespace App.Configuration
                 {
                     if (create)
                     {
-                        DirectoryInfo directory = Directory.CreateDirectory(WorkDirectoryPath);
+                        Directory.CreateDirectory(WorkDirectoryPath);
                         return
                             true;
                     }
