@@ -52,10 +52,10 @@ namespace MemOptimizerPro
 
             try
             {
-                RegistryKey subK = Common.WinInterop.Helpers.RegistryHelper.SafeOpenSubKey(Registry.LocalMachine, "SOFTWARE\\Dratedex\\MO2", false);
-                if (subK != null)
+                RegistryKey subKey = Common.WinInterop.Helpers.RegistryHelper.SafeOpenSubKey(Registry.LocalMachine, "SOFTWARE\\Dratedex\\MO2", false);
+                if (subKey != null)
                 {
-                    AllowAnalyticsTracking = Convert.ToBoolean(Common.WinInterop.Helpers.RegistryHelper.SafeGetValue(subK, "AllowAnonymousReport"));
+                    AllowAnalyticsTracking = Convert.ToBoolean(Common.WinInterop.Helpers.RegistryHelper.SafeGetValue(subKey, "AllowAnonymousReport"));
                 }
             }
             catch (Exception e)

@@ -16,10 +16,10 @@ namespace App.Configuration
         [STAThread]
         public static int Main(string [] args)
         {
-            SingleInstanceProgramBase p = new MainProgram() { ImplementationUsed = SingleInstanceImplementation.Wcf };
+            SingleInstanceProgramBase program = new MainProgram() { ImplementationUsed = SingleInstanceImplementation.Wcf };
 
-            p.CurrentLogger = getLogger();
-            return p.Run(args);
+            program.CurrentLogger = getLogger();
+            return program.Run(args);
         }
 
         public override string ProgramId
@@ -100,7 +100,7 @@ namespace App.Configuration
                 if (logFolder != null)
                 {
 
-                    long lastLog = getLast(logFolder);
+                    long lastLog = getLastLogNumber(logFolder);
                     var logFile = new LoggerToTextFile(Path.Combine(logFolder.FullName, string.Format("log{0}.log", ++lastLog)));
                     logFile.Open();
                     return logFile;
@@ -121,7 +121,7 @@ namespace App.Configuration
                 if (logFolder != null)
                 {
 
-                    long lastLog = getLast(logFolder);
+                    long lastLog = getLastLogNumber(logFolder);
                     result = new FileInfo(Path.Combine(logFolder.FullName, string.Format("log{0}.log", lastLog)));
                 }
             }
@@ -130,7 +130,7 @@ namespace App.Configuration
             }
             return result;
         }
-        static long getLast(DirectoryInfo folder)
+        static long getLastLogNumber(DirectoryInfo folder)
         {
             long lastLog = 0;
             if (folder == null)
