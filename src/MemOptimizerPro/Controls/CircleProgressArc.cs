@@ -14,7 +14,7 @@ namespace MemOptimizerPro.Controls
             DependencyProperty.Register("Clockwise", typeof(bool), typeof(CircleProgressArc), new PropertyMetadata(true));
         public static readonly DependencyProperty ValueProperty;
         public static readonly DependencyProperty ValueSmoothProperty =
-            DependencyProperty.Register("ValueSmooth", typeof(double), typeof(CircleProgressArc), new PropertyMetadata((double)0, Changing));
+            DependencyProperty.Register("ValueSmooth", typeof(double), typeof(CircleProgressArc), new PropertyMetadata((double)0, OnValueSmoothChanged));
 
         static CircleProgressArc()
         {
@@ -45,7 +45,7 @@ namespace MemOptimizerPro.Controls
             set { SetValue(ValueSmoothProperty, value); }
         }
 
-        public static void Changing(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+        public static void OnValueSmoothChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
             DoubleAnimation animation = new DoubleAnimation()
             {
@@ -90,12 +90,12 @@ namespace MemOptimizerPro.Controls
                     if (Clockwise)
                     {
                         context.BeginFigure(new Point(this.RenderSize.Width / 2 + fromPointX, this.RenderSize.Height / 2 - fromPointY), true /* is filled */, false /* is closed */);
-                        context.ArcTo(new Point(this.RenderSize.Width / 2 + toPointX, this.RenderSize.Height / 2 - toPointY), new Size(width / 2, height / 2), 0, (startAngle - sweepAngle > 180) ? true : false, SweepDirection.Clockwise, true, false);
+                        context.ArcTo(new Point(this.RenderSize.Width / 2 + toPointX, this.RenderSize.Height / 2 - toPointY), new Size(width / 2, height / 2), 0, startAngle - sweepAngle > 180, SweepDirection.Clockwise, true, false);
                     }
                     else
                     {
                         context.BeginFigure(new Point(this.RenderSize.Width / 2 + fromPointX, this.RenderSize.Height / 2 - fromPointY), true /* is filled */, false /* is closed */);
-                        context.ArcTo(new Point(this.RenderSize.Width / 2 + toPointX, this.RenderSize.Height / 2 - toPointY), new Size(width / 2, height / 2), 0, (startAngle - sweepAngle < -180) ? true : false, SweepDirection.Counterclockwise, true, false);
+                        context.ArcTo(new Point(this.RenderSize.Width / 2 + toPointX, this.RenderSize.Height / 2 - toPointY), new Size(width / 2, height / 2), 0, startAngle - sweepAngle < -180, SweepDirection.Counterclockwise, true, false);
                     }
                 }
 
