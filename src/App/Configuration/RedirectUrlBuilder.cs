@@ -13,7 +13,7 @@ namespace App.Configuration
         {
             string base64String = HttpUtility.UrlEncode(Convert.ToBase64String(Encoding.UTF8.GetBytes(redirectPath)));
                
-            return string.Format(RedirectUrlFormatString, "https://api.vendor.example/live/app-manager", "mo2", "win", base64String, serverAppLicenseId);
+            return string.Format(RedirectUrlFormatString, "https://api.vendor.example/live/app-manager", AppConstants.ProductTag, AppConstants.PlatformName, base64String, serverAppLicenseId);
         }
     }
 }
